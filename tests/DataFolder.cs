@@ -27,10 +27,10 @@ namespace Facebook_Data_Viewer.Tests
             File.WriteAllText(path, json);
         }
 
-        /// <summary>Writes a chat's message_1.json under messages/{box}/{id}/.</summary>
-        public void WriteChat(string box, string id, string title, string messages)
+        /// <summary>Writes a chat's message file (message_1.json unless named) under messages/{box}/{id}/.</summary>
+        public void WriteChat(string box, string id, string title, string messages, string file = "message_1.json")
         {
-            Write(Path.Combine("messages", box, id, "message_1.json"),
+            Write(Path.Combine("messages", box, id, file),
                 "{'title':'" + title + "','thread_path':'" + box + "/" + id + "','participants':[{'name':'" + title + "'},{'name':'Me'}],'messages':[" + messages + "]}");
         }
 
