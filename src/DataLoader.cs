@@ -77,8 +77,9 @@ namespace Facebook_Data_Viewer
                 string recipientPath = recipientPaths[i];
                 // Only files whose full path starts with "message_" inside this folder are read,
                 // which skips photos, videos and other subfolder content. This means a chat split
-                // across several files is merged here.
-                string[] messageFilePaths = Directory.GetFiles(recipientPath).Where(result => result.StartsWith(Path.Combine(recipientPath, "message_"))).ToArray();
+                // across several files is merged here, in the files' numeric order (message_1,
+                // message_2, ..., message_10): shorter names first, then ordinal.
+                string[] messageFilePaths = Directory.GetFiles(recipientPath).Where(result => result.StartsWith(Path.Combine(recipientPath, "message_"))).OrderBy(result => result.Length).ThenBy(result => result, StringComparer.Ordinal).ToArray();
                 List<dynamic> messageFiles = new List<dynamic>();
 
                 foreach (string messageFilePath in messageFilePaths)
@@ -227,8 +228,8 @@ namespace Facebook_Data_Viewer
                 }
 
                 // Messages are reversed as a whole list after all files for the chat are read, so
-                // the resulting order depends on both the order within each file and the order
-                // GetFiles returns the files in.
+                // the resulting order depends on both the order within each file and the numeric
+                // order of the files.
                 messages.Reverse();
 
                 Chat chat = new Chat();

@@ -100,8 +100,11 @@ namespace Facebook_Data_Viewer.Tests
         {
             using (DataFolder folder = new DataFolder())
             {
-                folder.WriteChat("inbox", "alice_1", "Alice", "{'sender_name':'A','timestamp_ms':4,'content':'4'},{'sender_name':'A','timestamp_ms':3,'content':'3'}");
-                folder.WriteChat("inbox", "alice_1", "Alice", "{'sender_name':'A','timestamp_ms':2,'content':'2'},{'sender_name':'A','timestamp_ms':1,'content':'1'}", "message_2.json");
+                // message_1 holds the newest pair, message_10 the oldest, each newest first.
+                for (int n = 1; n <= 10; n++)
+                {
+                    folder.WriteChat("inbox", "alice_1", "Alice", "{'sender_name':'A','timestamp_ms':" + (22 - 2 * n) + ",'content':'x'},{'sender_name':'A','timestamp_ms':" + (21 - 2 * n) + ",'content':'x'}", "message_" + n + ".json");
+                }
                 folder.Write(Path.Combine("messages", "inbox", "alice_1", "notes.json"), "not a message file");
                 Directory.CreateDirectory(Path.Combine(folder.Root, "messages", "archived_threads"));
                 DataLoader.DataDirectory = folder.Root;
@@ -111,9 +114,7 @@ namespace Facebook_Data_Viewer.Tests
                 Assert.Equal("alice_1", chat.Id);
                 Assert.Equal("Alice", chat.Title);
                 Assert.Equal(new[] { "Alice", "Me" }, chat.Participants);
-                List<long> times = chat.Messages.Select(x => x.Timestamp).ToList();
-                Assert.Equal(new long[] { 1, 2, 3, 4 }, times.OrderBy(t => t));
-                Assert.True(times.IndexOf(3) < times.IndexOf(4) && times.IndexOf(1) < times.IndexOf(2));
+                Assert.Equal(Enumerable.Range(1, 20).Select(t => (long)t).ToArray(), chat.Messages.Select(x => x.Timestamp).ToArray());
             }
         }
 
