@@ -79,7 +79,7 @@ namespace Facebook_Data_Viewer
                 // which skips photos, videos and other subfolder content. This means a chat split
                 // across several files is merged here, in the files' numeric order (message_1,
                 // message_2, ..., message_10): shorter names first, then ordinal.
-                string[] messageFilePaths = Directory.GetFiles(recipientPath).Where(result => result.StartsWith(Path.Combine(recipientPath, "message_"))).OrderBy(result => result.Length).ThenBy(result => result, StringComparer.Ordinal).ToArray();
+                string[] messageFilePaths = Directory.GetFiles(recipientPath).Where(filePath => filePath.StartsWith(Path.Combine(recipientPath, "message_"))).OrderBy(filePath => filePath.Length).ThenBy(filePath => filePath, StringComparer.Ordinal).ToArray();
                 List<dynamic> messageFiles = new List<dynamic>();
 
                 foreach (string messageFilePath in messageFilePaths)
