@@ -237,7 +237,7 @@ namespace Facebook_Data_Viewer
                 // a thread folder holds no "message_" files. The Id is the last '/'-separated
                 // segment of thread_path, so the path must use forward slashes.
                 chat.Id = ((string)messageFiles[0].thread_path).Split('/').Last();
-                chat.Title = (string)messageFiles[0].title;
+                chat.Title = messageFiles[0].title;
                 chat.Participants = new List<string>();
                 chat.Messages = messages;
 
